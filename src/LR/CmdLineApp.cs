@@ -141,10 +141,14 @@ namespace LR.App
 					tail.Add(arg);
 					continue;
 				}
-				if (opt == null || (opt.HasArgument && value == null && ++i >= args.Length))
+				if (opt == null)
 					return false;
 				if (opt.HasArgument && value == null)
+				{
+					if (++i >= args.Length)
+						return false;
 					value = args[i];
+				}
 				m_values[opt.ShortName] = value == null ? "true" : value;
 			}
 			m_opttail = (string[])tail.ToArray(typeof(string));
