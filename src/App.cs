@@ -82,7 +82,8 @@ namespace Shell.NET.TextMerge
                 {
                     // With -o each matching file is printed in turn and left unchanged on disk.
                     if (m_optStdOut)
-                        TextMerge(new StreamReader(fname), StdOut);
+                        using (StreamReader reader = new StreamReader(fname))
+                            TextMerge(reader, StdOut);
                     else
                         TextMerge(fname);
                 }
@@ -105,7 +106,18 @@ namespace Shell.NET.TextMerge
 
             StreamReader reader = new StreamReader(fname);
             StreamWriter writer = new StreamWriter(TempFile, false);
-            TextMerge(reader, writer);
+            try
+            {
+                TextMerge(reader, writer);
+            }
+            catch
+            {
+                // A failed merge leaves the file as it was and no temp file behind.
+                reader.Close();
+                writer.Close();
+                File.Delete(TempFile);
+                throw;
+            }
 
             // Both must be closed before moving so the writer is flushed and the files are
             // released.
@@ -168,6 +180,7 @@ namespace Shell.NET.TextMerge
 
                 while((line = prepend.ReadLine()) != null)
                     writer.WriteLine("{0}", line);
+                prepend.Close();
             }
         }
 	}
