@@ -175,12 +175,12 @@ namespace Shell.NET.TextMerge
             // copy file contents if applicable
             if (!fname.Equals(""))
             {
-                StreamReader prepend = new StreamReader(fname);
+                StreamReader reader = new StreamReader(fname);
                 string line;
 
-                while((line = prepend.ReadLine()) != null)
+                while((line = reader.ReadLine()) != null)
                     writer.WriteLine("{0}", line);
-                prepend.Close();
+                reader.Close();
             }
         }
 	}
