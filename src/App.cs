@@ -48,10 +48,7 @@ namespace Shell.NET.TextMerge
 		{
 			get
 			{
-				string[] usageMsg =
-					new string[] 
-						{"usage: TextMerge [options] filepattern*"};
-				return usageMsg;
+				return new string[] {"usage: TextMerge [options] filepattern*"};
 			}
 		}
 
