@@ -16,7 +16,7 @@ namespace Shell.NET.TextMerge.Tests
 		private string m_dir = Directory.CreateTempSubdirectory().FullName;
 		private int m_exit;
 
-		private string F(string name, string text)
+		private string MakeFile(string name, string text)
 		{
 			string path = Path.Combine(m_dir, name);
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -37,11 +37,11 @@ namespace Shell.NET.TextMerge.Tests
 		[Fact]
 		public void MergesEveryMatchingFileInPlace()
 		{
-			string a = F("a.txt", "a\n");
-			F("b.txt", "b\n");
-			F("d/part1.log", "c\n");
-			F("d/c.log", "x\n");
-			Run("", "-p", F("h", "H\n"), "--append", F("t", "T\n"), m_dir + "/*.txt", m_dir + "/d/part?.log");
+			string a = MakeFile("a.txt", "a\n");
+			MakeFile("b.txt", "b\n");
+			MakeFile("d/part1.log", "c\n");
+			MakeFile("d/c.log", "x\n");
+			Run("", "-p", MakeFile("h", "H\n"), "--append", MakeFile("t", "T\n"), m_dir + "/*.txt", m_dir + "/d/part?.log");
 			Assert.Equal("H\na\nT\n", File.ReadAllText(a));
 			Assert.Equal("H\nb\nT\n", File.ReadAllText(m_dir + "/b.txt"));
 			Assert.Equal("H\nc\nT\n", File.ReadAllText(m_dir + "/d/part1.log"));
@@ -58,8 +58,8 @@ namespace Shell.NET.TextMerge.Tests
 		[Fact]
 		public void BackupKeepsOldText()
 		{
-			string a = F("a.txt", "old\n");
-			Run("", "-b", "-a", F("t", "T\n"), a);
+			string a = MakeFile("a.txt", "old\n");
+			Run("", "-b", "-a", MakeFile("t", "T\n"), a);
 			Assert.Equal("old\n", File.ReadAllText(a + ".bak"));
 			Assert.Equal("old\nT\n", File.ReadAllText(a));
 		}
@@ -67,16 +67,16 @@ namespace Shell.NET.TextMerge.Tests
 		[Fact]
 		public void StdOutPrintsEachFileAndLeavesIt()
 		{
-			F("a.txt", "a\n");
-			F("b.txt", "b\n");
-			Assert.Equal("H\na\nH\nb\n", Run("", "-o", "-p", F("h", "H\n"), m_dir + "/*.txt"));
+			MakeFile("a.txt", "a\n");
+			MakeFile("b.txt", "b\n");
+			Assert.Equal("H\na\nH\nb\n", Run("", "-o", "-p", MakeFile("h", "H\n"), m_dir + "/*.txt"));
 			Assert.Equal("a\n", File.ReadAllText(m_dir + "/a.txt"));
 		}
 
 		[Fact]
 		public void FiltersStdIn()
 		{
-			Assert.Equal("H\nin\nT\n", Run("in\n", "-p", F("h", "H\n"), "-a", F("t", "T\n")));
+			Assert.Equal("H\nin\nT\n", Run("in\n", "-p", MakeFile("h", "H\n"), "-a", MakeFile("t", "T\n")));
 			Assert.Equal(0, m_exit);
 		}
 
